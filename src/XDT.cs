@@ -51,8 +51,9 @@ namespace BRARETIA.KBV.XDT
 
         private static XDT Parse(MemoryStream ms)
         {
-            // On .NET 9 this code page is available only after a code-page encoding provider has
+            // On .NET this code page is available only after the code-page encoding provider has
             // been registered. Without it GetEncoding throws.
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             Encoding encoding = Encoding.GetEncoding("ISO-8859-15");
 
             XDT gdt = new XDT();
