@@ -56,7 +56,7 @@ namespace BRARETIA.KBV.XDT
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             Encoding encoding = Encoding.GetEncoding("ISO-8859-15");
 
-            XDT gdt = new XDT();
+            XDT xdt = new XDT();
 
             using (StreamReader reader = new StreamReader(ms, encoding))
             {
@@ -98,11 +98,11 @@ namespace BRARETIA.KBV.XDT
                         Wert = wert,
                     };
 
-                    gdt.Zeilen.Add(zeile);
+                    xdt.Zeilen.Add(zeile);
                 }
             }
 
-            return gdt;
+            return xdt;
         }
     }
 }
