@@ -13,14 +13,14 @@ namespace BRARETIA.KBV.XDT
         public IEnumerable<string> Werte(Kennnummer kennnummer)
         {
             // Yields every value for the code in file order, and is empty when the code is absent.
-            return Zeilen?.Where(z => z.Kennnummer == kennnummer)?.Select(z => z.Wert);
+            return Zeilen?.Where(z => z.Kennnummer == kennnummer).Select(z => z.Wert);
         }
 
 
         public string Wert(Kennnummer kennnummer)
         {
             // Gives the first occurrence only, or null when the code is absent.
-            return Zeilen?.FirstOrDefault(z => z.Kennnummer == kennnummer)?.Wert!;
+            return Zeilen?.FirstOrDefault(z => z.Kennnummer == kennnummer)?.Wert;
         }
 
 
