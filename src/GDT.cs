@@ -72,19 +72,19 @@ namespace BRARETIA.KBV.XDT
                     // The prefix is removed before parsing, e.g. "Obj_0045" gives 45, which is
                     // Patient_0045. Any other non-numeric text throws.
                     Objektverweise objektID = (Objektverweise)int.Parse(zeile.Wert.Replace("Obj_", ""));
-                    Objekt n = new Objekt(zeile.Zeilennummer, objektID);
+                    Objekt neuesObjekt = new Objekt(zeile.Zeilennummer, objektID);
                     // A nested object is attached to its parent only, so it is reached by
                     // recursing from the record.
                     if (objekt != null)
                     {
-                        objekt.Objekte.Add(n);
+                        objekt.Objekte.Add(neuesObjekt);
                     }
                     else if (satz != null)
                     {
-                        satz.Objekte.Add(n);
+                        satz.Objekte.Add(neuesObjekt);
                     }
                     // Pushed even outside a record, so object ends must still balance there.
-                    stack.Push(n);
+                    stack.Push(neuesObjekt);
                 }
                 else if (zeile.Kennnummer == Kennnummer.Objektende_8003)
                 {

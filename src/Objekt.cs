@@ -49,14 +49,14 @@ namespace BRARETIA.KBV.XDT
         {
             // Only descendants are searched. This object's own ID is not compared, so it never
             // returns itself.
-            foreach (Objekt s in Objekte)
+            foreach (Objekt objekt in Objekte)
             {
-                if (s.ObjektID == objektID)
+                if (objekt.ObjektID == objektID)
                 {
-                    return s;
+                    return objekt;
                 }
 
-                Objekt o = s.FindeObjekt(objektID);
+                Objekt o = objekt.FindeObjekt(objektID);
                 if (o != null)
                 {
                     return o;

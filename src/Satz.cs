@@ -51,14 +51,14 @@ namespace BRARETIA.KBV.XDT
         {
             // Pre-order depth-first search. An object is tested before its children, and an
             // earlier sibling's subtree before the next sibling.
-            foreach (Objekt s in Objekte)
+            foreach (Objekt objekt in Objekte)
             {
-                if (s.ObjektID == objektID)
+                if (objekt.ObjektID == objektID)
                 {
-                    return s;
+                    return objekt;
                 }
 
-                Objekt o = s.FindeObjekt(objektID);
+                Objekt o = objekt.FindeObjekt(objektID);
                 if (o != null)
                 {
                     return o;
