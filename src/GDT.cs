@@ -145,7 +145,7 @@ namespace BRARETIA.KBV.XDT
         /// Sucht ein Objekt durch alle Sätze in diesem GDT 
         /// (Rekursive Methode)
         /// </summary>
-        /// <param name="objektID">Objektvweis nach der gesucht werden soll</param>
+        /// <param name="objektID">Objektverweis nach der gesucht werden soll</param>
         /// <returns>Ein Objekt oder null</returns>
         public Objekt FindeObjekt(int objektID)
         {
@@ -157,7 +157,7 @@ namespace BRARETIA.KBV.XDT
         /// Sucht ein Objekt durch alle Sätze in diesem GDT 
         /// (Rekursive Methode)
         /// </summary>
-        /// <param name="objektID">Objektvweis nach der gesucht werden soll</param>
+        /// <param name="objektID">Objektverweis nach der gesucht werden soll</param>
         /// <returns>Ein Objekt oder null</returns>
         public Objekt FindeObjekt(Objektverweise objektID)
         {

@@ -31,7 +31,7 @@ namespace BRARETIA.KBV.XDT
         /// Sucht ein Objekt im diesem Objekt 
         /// (Rekursive Methode)
         /// </summary>
-        /// <param name="objektID">Objektvweis nach dem gesucht werden soll</param>
+        /// <param name="objektID">Objektverweis nach dem gesucht werden soll</param>
         /// <returns>Ein Objekt oder null</returns>
         public Objekt FindeObjekt(int objektID)
         {
@@ -43,7 +43,7 @@ namespace BRARETIA.KBV.XDT
         /// Sucht ein Objekt im diesem Objekt 
         /// (Rekursive Methode)
         /// </summary>
-        /// <param name="objektID">Objektvweis nach dem gesucht werden soll</param>
+        /// <param name="objektID">Objektverweis nach dem gesucht werden soll</param>
         /// <returns>Ein Objekt oder null</returns>
         public Objekt FindeObjekt(Objektverweise objektID)
         {

@@ -33,7 +33,7 @@ namespace BRARETIA.KBV.XDT
         /// Sucht ein Objekt in diesem Satz 
         /// (Rekursive Methode)
         /// </summary>
-        /// <param name="objektID">Objektvweis nach dem gesucht werden soll</param>
+        /// <param name="objektID">Objektverweis nach dem gesucht werden soll</param>
         /// <returns>Ein Objekt oder null</returns>
         public Objekt FindeObjekt(int objektID)
         {
@@ -45,7 +45,7 @@ namespace BRARETIA.KBV.XDT
         /// Sucht ein Objekt in diesem Satz 
         /// (Rekursive Methode)
         /// </summary>
-        /// <param name="objektID">Objektvweis nach dem gesucht werden soll</param>
+        /// <param name="objektID">Objektverweis nach dem gesucht werden soll</param>
         /// <returns>Ein Objekt oder null</returns>
         public Objekt FindeObjekt(Objektverweise objektID)
         {
